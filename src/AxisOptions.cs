@@ -1,0 +1,9 @@
+/// <summary>
+/// Which joystick axes are read.
+/// </summary>
+public enum AxisOptions
+{
+    Both,
+    Horizontal,
+    Vertical
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Implemented by objects that run a check on demand.
+/// </summary>
+public interface ICheckNPC 
+{
+    void Check();
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Joystick placement modes.
+/// </summary>
+public enum JoystickType { Fixed, Floating, Dynamic }
