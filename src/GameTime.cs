@@ -64,11 +64,11 @@ public class GameTime : MonoBehaviour
 
     /// <summary>
     /// Start reads the saved flag before the first GetTime call, so a day change already counted
-    /// before reload is not repeated.
+    /// before reload is not repeated; with no saved flag, the first launch's morning is not a new day.
     /// </summary>
     private void Start()
     {
-        newDay = PlayerPrefs.GetInt("IfDayPassed");
+        newDay = PlayerPrefs.GetInt("IfDayPassed", newDay);
         JALLAREX.Quests.QuestManager.INSTANCE.OneMoreTry();
         if (_lightsLamps != null)
             lightLanterns = _lightsLamps.GetComponentsInChildren<Light2D>();
