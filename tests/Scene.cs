@@ -30,7 +30,7 @@ public abstract class Scene
         var go = new GameObject(name);
         if (parent != null) go.transform.SetParent(parent, false);
         if (tag != null) go.tag = tag;
-        go.transform.position = new Vector3(x, y, z);
+        go.transform.localPosition = new Vector3(x, y, z);
         return go;
     }
 
@@ -73,6 +73,13 @@ public abstract class Scene
     {
         while (Time.time + Frame < time - 1e-4f) Host.Frame();
         Click();
+    }
+
+    protected static FixedJoystick Stick(float x, float y)
+    {
+        var background = Make("Background", x: x, y: y).AddComponent<RectTransform>();
+        var handle = Make("Handle", background).AddComponent<RectTransform>();
+        return With(Make("Joystick").AddComponent<FixedJoystick>(), ("background", background), ("_handle", handle));
     }
 
     protected static Camera MainCamera(float z = 0)

@@ -10,13 +10,6 @@ using Xunit;
 
 public class TownTests : Scene
 {
-    private static FixedJoystick Stick(float x, float y)
-    {
-        var background = Make("Background", x: x, y: y).AddComponent<RectTransform>();
-        var handle = Make("Handle", background).AddComponent<RectTransform>();
-        return With(Make("Joystick").AddComponent<FixedJoystick>(), ("background", background), ("_handle", handle));
-    }
-
     [Fact]
     public void Job1_TheJoystickWalksThePlayerAndTheHintIsShownOnce()
     {
