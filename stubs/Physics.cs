@@ -72,7 +72,6 @@ namespace UnityEngine
         public Collision(GameObject other) { gameObject = other; }
         public GameObject gameObject { get; }
         public Transform transform => gameObject.transform;
-        public Collider collider => gameObject.GetComponent<Collider>();
     }
 
     public struct Ray
@@ -84,7 +83,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
         public Collider collider { get; internal set; }
         public Transform transform => collider?.transform;
         public Rigidbody rigidbody => collider?.attachedRigidbody;
@@ -113,7 +111,7 @@ namespace UnityEngine
                 if (t < 0 || t > best) continue;
                 best = t;
                 found = true;
-                hitInfo = new RaycastHit { point = ray.origin + ray.direction * t, distance = t, collider = col };
+                hitInfo = new RaycastHit { point = ray.origin + ray.direction * t, collider = col };
             }
             return found;
         }

@@ -82,7 +82,6 @@ namespace UnityEngine
 
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public int GetSiblingIndex() => parentTransform is null ? 0 : parentTransform.children.IndexOf(this);
         public void SetAsFirstSibling() => MoveSibling(0);
         public void SetAsLastSibling() => MoveSibling(int.MaxValue);
 
@@ -96,13 +95,7 @@ namespace UnityEngine
 
         public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
 
-        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            rotation = relativeTo == Space.Self ? rotation * q : q * rotation;
-        }
+        public void Rotate(Vector3 eulers) => rotation = rotation * Quaternion.Euler(eulers);
 
         public void Rotate(Vector3 axis, float angle, Space relativeTo)
         {

@@ -182,10 +182,7 @@ namespace UnityEngine.SceneManagement
         public string name { get; internal set; }
     }
 
-    public class AsyncOperation
-    {
-        public bool isDone { get; internal set; }
-    }
+    public class AsyncOperation { }
 
     /// <summary>Loading a scene destroys the running objects and raises sceneLoaded, on which the host builds it.</summary>
     public static class SceneManager
@@ -205,7 +202,7 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation UnloadSceneAsync(string sceneName)
         {
             var op = new AsyncOperation();
-            Engine.Defer(() => { if (sceneName == active) Unload(); op.isDone = true; });
+            Engine.Defer(() => { if (sceneName == active) Unload(); });
             return op;
         }
 

@@ -162,6 +162,6 @@ public abstract class Scene
         light = Make("GlobalLight").AddComponent<Light2D>();
         return Add<GameTime>("Sun", ("_timeController", clock), ("_dataPanel", With(panel.AddComponent<DataController>(), ("_textData", dayText))),
             ("_skies", skies), ("_oldSky", skies[0]), ("_lightGlobal", light), ("_lightsLamps", lamps),
-            ("_morningColor", Color.black), ("_dayColor", Color.white), ("_morningColorLanterns", Color.white), ("_dayColorLanterns", Color.black));
+            ("_morningColor", Color.black), ("_dayColor", Color.white), ("_morningColorLanterns", Color.white), ("_dayColorLanterns", Color.black), ("_nightColorLanterns", Color.blue));
     }
 }

@@ -142,7 +142,7 @@ public class TownTests : Scene
         var sun = Clock(out var clock, out var clockText, out var dayText, out var skies, out var light, out var lantern);
         PlayerPrefs.SetFloat("Time", 22 * 3600f);
         Host.Frames(2);
-        Assert.Equal("22:00", clockText.text);
+        Assert.Equal(("22:00", Color.blue), (clockText.text, lantern.color));
         Assert.False(npc.activeSelf);
 
         clock.SkipTime();
