@@ -171,13 +171,21 @@ public class TownTests : Scene
     }
 
     [Fact]
+    public void Job5_AFirstLaunchAtEightIsStillDayOne()
+    {
+        Quests(null, null, out _, out _, out _);
+        Clock(out _, out var clockText, out var dayText, out _, out _, out _);
+        Host.Frames(2);
+        Assert.Equal(("08:00", "", 1), (clockText.text, dayText.text, PlayerPrefs.GetInt("Day")));
+    }
+
+    [Fact]
     public void Job6_QuestsAreListedDoneAfterProgressAndOfferedTheNextDay()
     {
         Quest first = NewQuest("Fix the car", 3), second = NewQuest("Fly the drone", 7);
         var line = ScriptableObject.CreateInstance<QuestLine>();
         line.QuestPlayerPerfs = "MiniGameCar";
         line.Quests = new[] { first, second };
-        var player = Make("Player", x: 1);
         UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
         {
             Quests(line, null, out var b, out var c, out var d);
