@@ -48,7 +48,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
         public bool providesContacts { get; set; }
         public float radius { get; set; } = 0.5f;
         public Rigidbody attachedRigidbody
