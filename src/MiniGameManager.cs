@@ -77,8 +77,8 @@ public class MiniGameManager : MonoBehaviour
             _audioSource.clip = info.audioClipFail;
         }
         // The final stage is the one whose number equals the list size, so stages should be
-        // numbered 1 to Count. This check runs after both a right and a wrong pick.
-        if(info.stageNumber == stages.Count)
+        // numbered 1 to Count. Only a right pick ends the game there.
+        if(info.stageNumber == stages.Count && selectedToolName == info.requiredTool)
         {
             OnEndMiniGame.Invoke();
             PlayerPrefs.SetInt(_playerPerfsSaveName, _saveNumber);

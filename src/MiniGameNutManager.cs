@@ -38,13 +38,12 @@ public class MiniGameNutManager : MonoBehaviour
             {
                 image.color = Color.white;
             }
-            // On the first completion _arrowThour is shown and on later ones _arrowTwo; both
-            // depend on _arrowTwo being assigned.
+            // On the first completion _arrowThour is shown and on later ones _arrowTwo.
             if(inUse && _arrowTwo != null)
             {
                 _arrowTwo.SetActive(true);
             }
-            else if(_arrowTwo != null)
+            else if(_arrowThour != null)
             {
                 _arrowThour.SetActive(true);
             }

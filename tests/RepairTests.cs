@@ -128,6 +128,21 @@ public class RepairTests : Scene
     }
 
     [Fact]
+    public void Job11_AWheelWithOnlyTheTwoNutArrowStillEnds()
+    {
+        int ended = 0;
+        GameObject arrowTwo = Make("ArrowTwo"), nut = Make("Nut");
+        arrowTwo.SetActive(false);
+        nut.AddComponent<CircleCollider2D>();
+        var wheel = Add<MiniGameNutManager>("Wheel", ("controllerList", new List<NutController> { With(nut.AddComponent<NutController>(), ("progressBar", Images(1)[0])) }),
+            ("stageList", Images(1).ToList()), ("_tire", Make("Tire")), ("_tireNew", Make("NewTire")), ("_arrowTwo", arrowTwo),
+            ("OnEndMiniGameWrench", Counter(() => ended++)));
+        Host.Frame();
+        wheel.CheckNut();
+        Assert.Equal(1, ended);
+    }
+
+    [Fact]
     public void Job12_TouchedCirclesLightTheLamps()
     {
         var lamps = Images(3);

@@ -34,6 +34,9 @@ public class ToolChoiceTests : Scene
         jack.Active();
         Assert.Equal(1, jackDown);
 
+        manager.CheckCurrentTool();
+        Assert.Equal(("no", 0, 0), (text.text, ended, PlayerPrefs.GetInt("MiniGameCar")));
+
         manager.SetSelectedTool("Dipstick");
         manager.CheckCurrentTool();
         Assert.Equal(("done", 1), (text.text, ended));
