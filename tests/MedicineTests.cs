@@ -107,29 +107,32 @@ public class MedicineTests : Scene
         var pourable = Make("Pourable", z: 4);
         var iodine = Add<Iodine>("Iodine", ("_purrableBottle", pourable), ("_bottle", bottle), ("_availableCamPoints", new List<Transform> { arm }));
         Host.Frame();
-        void Drag(float x, float y)
+        void Drag(float from, float to)
         {
-            Host.MouseDown(new Vector2(x, y));
+            Host.MouseDown(new Vector2(from, 0));
             Host.Frame();
             Host.Frame();
-            Host.MouseUp(new Vector2(x, y));
+            Host.MouseMove(new Vector2(to, 0));
+            Host.Frame();
+            Host.MouseUp(new Vector2(to, 0));
             Host.Frame();
         }
 
         inventory.SelectItem(bandage);
-        Drag(0.2f, 0);
+        Drag(0.1f, 0.2f);
         Assert.False(aim.activeSelf || confirm.activeSelf);
         cameras.GoToPoint(arm);
         Host.Frame();
-        Drag(0.2f, 0);
+        Drag(0.1f, 0.2f);
         Assert.True(aim.activeSelf && confirm.activeSelf);
         Assert.Equal((body.transform, new Vector3(0.2f, 0.5f, 5), new Vector3(2, 2, 2)), (aim.transform.parent, aim.transform.position, aim.transform.localScale));
+        Assert.Equal(new Vector3(0.2f, 0, 0), confirm.transform.position);
         bandage.OnMissTouch();
         Assert.False(aim.activeSelf || confirm.activeSelf);
-        Drag(0.2f, 0);
+        Drag(0.1f, 0.2f);
         bandage.ConfirmPlacement();
         var copy = body.transform.Cast<Transform>().Single();
-        Assert.Equal(("Placed(Clone)", new Vector3(2, 2, 2), true), (copy.name, copy.localScale, copy.gameObject.activeSelf));
+        Assert.Equal(("Placed(Clone)", new Vector3(2, 2, 2), new Vector3(0.2f, 0.5f, 5), true), (copy.name, copy.localScale, copy.position, copy.gameObject.activeSelf));
         Assert.False(aim.activeSelf || confirm.activeSelf);
 
         inventory.SelectItem(iodine);
@@ -159,7 +162,8 @@ public class MedicineTests : Scene
         zone.SendMessage("OnTriggerStay", Make("Finger").AddComponent<Collider>());
         zone.SendMessage("OnParticleCollision", particles[1]);
         zone.SendMessage("OnTriggerStay", pad);
-        Assert.Equal(new[] { "1", "2", "bandage" }, log);
+        zone.SendMessage("OnTriggerStay", pad);
+        Assert.Equal(new[] { "1", "2", "bandage", "bandage" }, log);
         Assert.Equal(new[] { "Treated" }, Texts(spawner));
     }
 
@@ -175,8 +179,10 @@ public class MedicineTests : Scene
         var first = Task("Take the bandage");
         first.RequiredItem = bandage;
         first.ErrorMessage = "Not that one";
+        var disinfect = Task("Disinfect");
+        disinfect.RequiredItem = iodine;
         var tasks = Add<TaskManager>("Tasks", ("_notificationsManager", notices),
-            ("_tasks", new List<TaskData> { first, Task("Wait", empty: true), Task("Press", auto: true), Task("Hold", auto: true) }),
+            ("_tasks", new List<TaskData> { first, Task("Wait", empty: true), Task("Press", auto: true), Task("Hold", auto: true), disinfect, Task("Fine", auto: true) }),
             ("_alternativeEnding", new List<TaskData> { Task("Well done") }));
         Host.Frame();
         Assert.Equal(new[] { "Take the bandage" }, Texts(spawner));
@@ -193,8 +199,12 @@ public class MedicineTests : Scene
         Assert.Equal(2, started.Count);
         tasks.SetTask(2);
         Assert.False(tasks.ifQuestLineisOver());
+        Host.Frames(62);
+        Assert.Equal(new[] { "Take the bandage", "Wait", "Press", "Hold", "Disinfect" }, started);
+        inventory.SelectItem(iodine);
+        tasks.CheckChousenItem();
         Host.Frames(31);
-        Assert.Equal(new[] { "Take the bandage", "Wait", "Press", "Hold" }, started);
+        Assert.Equal("Fine", started.Last());
         Assert.True(tasks.ifQuestLineisOver());
 
         Host.Frames(300);

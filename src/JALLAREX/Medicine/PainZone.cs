@@ -47,12 +47,12 @@ public sealed class PainZone : MonoBehaviour
     private void OnTriggerStay(Collider other){
         print(other.gameObject.name);
         if(other != null && other.gameObject.CompareTag("Bandage") && secondQuest){
-            thirdQuest = true;
-            // AlternativeWin only fires while the main task list is unfinished, but it can fire
-            // again on each stay step.
-            if(firstQuest && secondQuest && thirdQuest && !_taskManager.ifQuestLineisOver()){
+            // AlternativeWin only fires while the main task list is unfinished, and only on the
+            // step that completes the third quest.
+            if(firstQuest && secondQuest && !thirdQuest && !_taskManager.ifQuestLineisOver()){
                 _taskManager.AlternativeWin();
             }
+            thirdQuest = true;
             _onItemStay?.Invoke();
         }
     }

@@ -73,9 +73,6 @@ namespace JALLAREX.Medicine
                     Debug.Log($"TasksAreOver {currentTaskIndex}");
                     return;
                 }
-                // This local hides the task field. After StartTask has advanced the index, it
-                // reads the task that comes next.
-                TaskData task = _tasks[currentTaskIndex];
                 if (!task.IfEmpty && task.AutoStartNext){
                     GoToNextTask();
                 }

@@ -43,6 +43,7 @@ public class Bandage : Item
         {
             return;
         }
+        lastMousePos = coords;
         Ray ray = Camera.main.ScreenPointToRay(coords);
         
         if (Physics.Raycast(ray, out RaycastHit hit,_maxDistance, _bodyLayerMask))
@@ -55,8 +56,9 @@ public class Bandage : Item
             var help = hit.collider.GetComponent<BandageHelp>();
             if (help != null)
             {
-                // usedHelp keeps the size and offset from being applied again on every drag frame
-                // over the same part.
+                _aimBandage.transform.position += help.AdditionalPosition;
+                // usedHelp keeps the size from being applied again on every drag frame over the
+                // same part.
                 if (usedHelp.Contains(help))
                 {
                    return; 
@@ -68,7 +70,6 @@ public class Bandage : Item
                 // Scale is multiplied onto startScale, not onto the current scale. For example, a
                 // BandageSize of 2 gives twice the base scale.
                 _aimBandage.transform.localScale *= help.BandageSize;
-                _aimBandage.transform.position += help.AdditionalPosition;
                 usedHelp.Add(help);
             }
             else
@@ -79,7 +80,6 @@ public class Bandage : Item
                 usedHelp.Clear();
             }
         }
-        lastMousePos = coords;
     }
     public override void OnEndTouch()
     {
