@@ -156,6 +156,17 @@ public class DroneTests : Scene
         Assert.Equal(-1, PlayerPrefs.GetInt("Dron"));
     }
 
+    /// <summary>A block with its collider, connection points (offset and the pieceID each accepts) and drag.</summary>
+    private static PuzzlePiece Piece(PuzzleManager manager, string name, int id, float x, float y, params (float x, float y, int valid)[] points)
+    {
+        var go = Make(name, x: x, y: y);
+        go.AddComponent<CircleCollider2D>();
+        var piece = With(go.AddComponent<PuzzlePiece>(), ("pieceID", id), ("connectionPoints", points.Select(p => new PuzzlePiece.ConnectionPoint {
+            connectionTransform = Make("Point", go.transform, x: p.x, y: p.y).transform, validPieceID = p.valid }).ToList()));
+        With(go.AddComponent<Draggable>(), ("puzzleManager", manager), ("connectionRadius", 0.6f));
+        return piece;
+    }
+
     [Fact]
     public void Job30_PiecesSnapToAMatchingPointAndTheAnswersWin()
     {
@@ -164,17 +175,7 @@ public class DroneTests : Scene
         TMP_InputField first = Make("Input1").AddComponent<TMP_InputField>(), second = Make("Input2").AddComponent<TMP_InputField>();
         var manager = Add<PuzzleManager>("Puzzle", ("_input1", first), ("_input2", second), ("_boxYellow", Make("Yellow", x: 1).transform),
             ("_boxRed", Make("Red").transform), ("_boxGreen", Make("Green", y: 1).transform), ("_boxBlue", Make("Blue").transform), ("OnWin", Counter(() => won++)));
-        PuzzlePiece Piece(string name, int id, float x, float pointX, int validId)
-        {
-            var go = Make(name, x: x);
-            go.AddComponent<CircleCollider2D>();
-            var point = Make("Point", go.transform, x: pointX);
-            var piece = With(go.AddComponent<PuzzlePiece>(), ("pieceID", id),
-                ("connectionPoints", new List<PuzzlePiece.ConnectionPoint> { new PuzzlePiece.ConnectionPoint { connectionTransform = point.transform, validPieceID = validId } }));
-            With(go.AddComponent<Draggable>(), ("puzzleManager", manager), ("connectionRadius", 0.6f));
-            return piece;
-        }
-        PuzzlePiece a = Piece("If", 1, 0, 0.5f, 2), b = Piece("Loop", 2, 3, -0.5f, 1);
+        PuzzlePiece a = Piece(manager, "If", 1, 0, 0, (0.5f, 0, 2)), b = Piece(manager, "Loop", 2, 3, 0, (-0.5f, 0, 1));
         manager.puzzlePieces = new List<PuzzlePiece> { a, b };
         Host.Frame();
         var drag = a.GetComponent<Draggable>();
@@ -201,6 +202,34 @@ public class DroneTests : Scene
         first.text = "22";
         manager.CheckVictory();
         Assert.Equal(1, won);
+    }
+
+    [Fact]
+    public void Job30_APointTakesOnlyTheBlockItAccepts()
+    {
+        MainCamera();
+        var manager = Add<PuzzleManager>("Puzzle");
+        PuzzlePiece red = Piece(manager, "Red", 1, -5, 0, (0.5f, 0, 2)), yellow = Piece(manager, "Yellow", 2, 0, 0, (-0.5f, 0, 1), (0, -0.5f, 3)),
+            green = Piece(manager, "Green", 3, 5, 0, (0, 0.5f, 2), (0, -0.5f, 4)), blue = Piece(manager, "Blue", 4, 5, -3, (0, 0.5f, 3));
+        Host.Frame();
+        void Drop(PuzzlePiece piece, float x, float y)
+        {
+            var drag = piece.GetComponent<Draggable>();
+            drag.OnPointerDown(Pointer(piece.transform.position.x, piece.transform.position.y));
+            drag.OnDrag(Pointer(x, y));
+            drag.OnPointerUp(Pointer(x, y));
+        }
+
+        Drop(red, 0, -0.9f);
+        Assert.Equal((0f, -0.9f), (red.transform.position.x, red.transform.position.y));
+        Drop(red, -5, 0);
+        Assert.Equal(-5f, red.transform.position.x);
+
+        Drop(blue, 5, -0.9f);
+        Assert.Equal(-1f, blue.transform.position.y, 4);
+        Drop(yellow, 5, 0.9f);
+        Assert.Equal((5f, 1f), (yellow.transform.position.x, (float)System.Math.Round(yellow.transform.position.y, 4)));
+        Assert.True(yellow.connectionPoints[1].isOccupied && green.connectionPoints[0].isOccupied && !yellow.connectionPoints[0].isOccupied);
     }
 
     [Fact]

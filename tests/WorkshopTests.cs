@@ -36,8 +36,10 @@ public class WorkshopTests : Scene
             lab.CheckAnswer(round == 4 ? ((int)substance.type + 1) % 4 : (int)substance.type);
         }
         Assert.Equal(5, shown.Distinct().Count());
+        lab.CheckAnswer(0);
         Assert.Equal(("Игра окончена!", 1), (formula.text, won));
-        Assert.Contains("Правильных ответов: 4/5", File.ReadAllText(Path.Combine(Application.persistentDataPath, "Player.log")));
+        var log = File.ReadAllText(Path.Combine(Application.persistentDataPath, "Player.log"));
+        Assert.Single(log.Split("Правильных ответов: 4/5").Skip(1));
     }
 
     [Fact]
@@ -117,10 +119,12 @@ public class WorkshopTests : Scene
         Assert.Equal((1, 1, 1, 0), (on, off, line.positionCount, won));
         Draw(2, 0, 2, 2, 1, -1);
         Assert.Equal((4, 4, 1, 0), (on, off, line.positionCount, won));
-        Draw(1, -1, 2, 0, 2, 2);
+        Draw(1.1f, -1, 2, 0.2f, 2.1f, 2);
         Assert.Equal((7, 4, 1), (on, off, won));
         Assert.Equal(Color.green, line.startColor);
-        Assert.Equal(4, line.positionCount);
+        var corners = new Vector3[line.positionCount];
+        line.GetPositions(corners);
+        Assert.Equal(new[] { Vector3.zero, new Vector3(1, -1, 0), new Vector3(2, 0, 0), new Vector3(2, 2, 0) }, corners);
 
         Assert.Equal("0:2", timer.text);
         Host.Frames(180);
@@ -155,6 +159,7 @@ public class WorkshopTests : Scene
         pipes.SelectHorizontalPipe();
         Tap(3, 3);
         Tap(1, 0);
+        Host.Touch(TouchPhase.Began, new Vector2(4, 4)); // a phone tap: the touch and the mouse press made from it
         Tap(4, 4);
         Assert.Equal(4, pipes.transform.childCount);
         Tap(4, 4);

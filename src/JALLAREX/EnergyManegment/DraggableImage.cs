@@ -78,10 +78,9 @@ namespace JALLAREX.EnergyManegment
             if (hit != null && _lanterns.Contains(hit.gameObject) && !touchedLanterns.Contains(hit.gameObject))
             {
 
-                // The lantern's position is inserted before the tip, and the line below then
-                // overwrites this new last entry with the pointer position, so the lantern point
-                // just added becomes the tip.
-                linePoints.Add(hit.transform.position);
+                // The lantern's position is inserted before the tip, which the line below moves
+                // to the pointer, so each touched lantern becomes a corner of the line.
+                linePoints.Insert(linePoints.Count - 1, hit.transform.position);
                 touchedLanterns.Add(hit.gameObject);
                 hit.gameObject.GetComponent<Lanterns>().TurnOn();
                 UpdateLineRenderer();

@@ -91,8 +91,7 @@ public class LabManager : MonoBehaviour
 
     public void CheckAnswer(int selectedType)
     {
-        // Once the game has ended, currentSubstance still holds the last item, so further answers
-        // keep adding to the score and call EndGame again.
+        // EndGame clears currentSubstance, so answers after the end do nothing.
         if (currentSubstance == null) return;
 
         if ((int)currentSubstance.type == selectedType)
@@ -116,6 +115,7 @@ public class LabManager : MonoBehaviour
     private void EndGame()
     {
         formulaText.text = "Игра окончена!";
+        currentSubstance = null;
         OnWin.Invoke();
         // The score is shown out of maxAttempts even when fewer substances were shown.
         Debug.Log($"Игра завершена! Правильных ответов: {score}/{maxAttempts}");

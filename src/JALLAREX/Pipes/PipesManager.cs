@@ -138,10 +138,9 @@ namespace JALLAREX.Pipes
                     OnCellClicked(gridPos);
                 }
             }
-
-            // On devices that also emulate mouse clicks from touch, one tap can reach
-            // OnCellClicked twice, and the second call removes the pipe the first one placed.
-            if (Input.touchCount > 0)
+            // On devices that also emulate mouse clicks from touch, a tap already handled as a
+            // mouse press is not handled again as a touch.
+            else if (Input.touchCount > 0)
             {
                 Touch touch = Input.GetTouch(0);
                 if (touch.phase == TouchPhase.Began)

@@ -113,7 +113,7 @@ namespace JALLAREX.DroneDefectMiniGame.ProgrammMiniGame
                 for (int i = 0; i < piece1.connectionPoints.Count; i++)
                 {
                     PuzzlePiece.ConnectionPoint connectionPointFrom1 = piece1.connectionPoints[i];
-                    if (!connectionPointFrom1.isOccupied)
+                    if (!connectionPointFrom1.isOccupied && connectionPointFrom1.validPieceID == targetPiece.pieceID)
                     {
                         // Проверка validPieceID
                         for (int j = 0; j < targetPiece.connectionPoints.Count; j++)
@@ -130,8 +130,8 @@ namespace JALLAREX.DroneDefectMiniGame.ProgrammMiniGame
                         if (Vector2.Distance(currentPos, connectionPointFrom1.connectionTransform.position) <= connectionRadius)
                         {
                             print("A");
-                            // The ID match is checked by TryConnect against the other piece's
-                            // pieceID, not by the loop above, which only logs.
+                            // TryConnect also checks that the target point accepts this piece;
+                            // the loop above only logs.
                             puzzleManager.AttemptConnection(piece1, i, targetPiece, targetConnectionIndex);
                             break; // tryConnect или AttemptConnection сам переместит
                         }

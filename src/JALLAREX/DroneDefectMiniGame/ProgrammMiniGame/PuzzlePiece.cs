@@ -33,9 +33,8 @@ namespace JALLAREX.DroneDefectMiniGame.ProgrammMiniGame
                 return false; //Точка соединения уже занята
             }
 
-            // Only this side's rule is checked; the other point's validPieceID is not compared
-            // with this piece's ID.
-            if (connectionPoints[myConnectionIndex].validPieceID != otherPiece.pieceID) // Проверяем, что pieceID подходит
+            // Each point must accept the other piece.
+            if (connectionPoints[myConnectionIndex].validPieceID != otherPiece.pieceID || otherPiece.connectionPoints[otherConnectionIndex].validPieceID != pieceID) // Проверяем, что pieceID подходит
             {
                 return false; // Несовместимое соединение
             }
