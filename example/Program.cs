@@ -126,7 +126,7 @@ static class Program
             for (int i = 0; i < 2; i++)
             {
                 skies[i] = Make("Sky" + (i + 1));
-                skies[i].AddComponent<Environment.Heaven.Sky>();
+                Add<Environment.Heaven.Sky>(skies[i], ("_speed", 0.1f));
                 Make("Clouds", skies[i].transform).AddComponent<SpriteRenderer>();
             }
             skies[1].SetActive(false);

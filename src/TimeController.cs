@@ -23,6 +23,8 @@ public class TimeController : MonoBehaviour
             PlayerPrefs.SetFloat("Time", 28800f);
         }
         _currentTime = PlayerPrefs.GetFloat("Time");
+        // Shows the loaded time at once, so GetCurrentTime holds it whichever script updates first.
+        UpdateDisplayTime();
     }
 
     private void Update()

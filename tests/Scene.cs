@@ -141,9 +141,10 @@ public abstract class Scene
             ("_questInfo", entry), ("_questCurrent", current), ("_questDone", done));
     }
 
-    /// <summary>The day clock: TimeController, GameTime with two skies and a lantern, and the day panel.</summary>
+    /// <summary>The day clock: TimeController, GameTime (created first, so it updates first) with two skies and a lantern, and the day panel.</summary>
     protected static GameTime Clock(out TimeController clock, out TextMeshProUGUI clockText, out TextMeshProUGUI dayText, out GameObject[] skies, out Light2D light, out Light2D lantern)
     {
+        var sun = Make("Sun");
         clockText = Make("ClockText").AddComponent<TextMeshProUGUI>();
         clock = Add<TimeController>("Clock", ("_textTime", clockText), ("_skipSpeed", 3600f));
         var panel = Make("DayPanel");
@@ -153,14 +154,14 @@ public abstract class Scene
         for (int i = 0; i < 2; i++)
         {
             skies[i] = Make("Sky" + i);
-            skies[i].AddComponent<Environment.Heaven.Sky>();
+            With(skies[i].AddComponent<Environment.Heaven.Sky>(), ("_speed", 0.1f));
             Make("Cloud", skies[i].transform).AddComponent<SpriteRenderer>();
         }
         skies[1].SetActive(false);
         var lamps = Make("Lamps");
         lantern = Make("Lantern", lamps.transform).AddComponent<Light2D>();
         light = Make("GlobalLight").AddComponent<Light2D>();
-        return Add<GameTime>("Sun", ("_timeController", clock), ("_dataPanel", With(panel.AddComponent<DataController>(), ("_textData", dayText))),
+        return With(sun.AddComponent<GameTime>(), ("_timeController", clock), ("_dataPanel", With(panel.AddComponent<DataController>(), ("_textData", dayText))),
             ("_skies", skies), ("_oldSky", skies[0]), ("_lightGlobal", light), ("_lightsLamps", lamps),
             ("_morningColor", Color.black), ("_dayColor", Color.white), ("_morningColorLanterns", Color.white), ("_dayColorLanterns", Color.black), ("_nightColorLanterns", Color.blue));
     }

@@ -144,6 +144,9 @@ public class TownTests : Scene
         Host.Frames(2);
         Assert.Equal(("22:00", Color.blue), (clockText.text, lantern.color));
         Assert.False(npc.activeSelf);
+        float x = skies[0].transform.position.x;
+        Host.Frames(60);
+        Assert.InRange(skies[0].transform.position.x - x, 0.09f, 0.11f);
 
         clock.SkipTime();
         int frames = 0;
@@ -156,7 +159,7 @@ public class TownTests : Scene
         Host.Frames(200);
         var sky = skies.Single(s => s.activeSelf);
         Assert.Equal(1f, sky.GetComponentInChildren<SpriteRenderer>().color.a);
-        float x = sky.transform.position.x;
+        x = sky.transform.position.x;
         Host.Frames(60);
         Assert.InRange(sky.transform.position.x - x, 0.09f, 0.11f);
 
@@ -215,6 +218,27 @@ public class TownTests : Scene
         Host.Frames(61);
         var lineRenderer = QuestNavigator.NAVIGATOR.GetComponent<LineRenderer>();
         Assert.Equal((new Vector3(1, -4.1f, 0), new Vector3(7, -4.1f, 0)), (lineRenderer.GetPosition(0), lineRenderer.GetPosition(1)));
+    }
+
+    [Fact]
+    public void Job6_AFinishedLineOffersNothingAndTheNextLineIsOffered()
+    {
+        QuestLine Line(string key, Quest quest)
+        {
+            var line = ScriptableObject.CreateInstance<QuestLine>();
+            (line.QuestPlayerPerfs, line.Quests) = (key, new[] { quest });
+            return line;
+        }
+        QuestLine car = Line("MiniGameCar", NewQuest("Fix the car", 3)), drone = Line("Dron", NewQuest("Fly the drone", 7));
+        PlayerPrefs.SetInt("MiniGameCar", 1);
+        PlayerPrefs.SetInt("DronIfUnlocked", 1);
+        var manager = Quests(car, null, out var tables, out _, out _);
+        Host.Set(manager, "_questLines", new List<QuestLine> { car, drone });
+        Host.Frame();
+
+        manager.ManageQuests();
+        Assert.Equal("Fly the drone", tables[0].text);
+        Assert.False(tables[1].transform.parent.gameObject.activeSelf);
     }
 
     private TextMeshProUGUI[] boards;

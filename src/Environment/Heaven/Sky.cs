@@ -3,20 +3,20 @@ using UnityEngine;
 namespace Environment.Heaven
 {
     /// <summary>
-    /// Moves the clouds along x at the speed GameTime sets.
+    /// Moves the clouds along x at the speed the scene gives; GameTime changes it.
     /// </summary>
     public class Sky : MonoBehaviour
     {
-        private float speed;
+        [SerializeField] private float _speed;
 
         public void ChangeSpeed(float speed)
         {
-            this.speed = speed;
+            _speed = speed;
         }
 
         private void Update()
         {
-            transform.position += Vector3.right * speed * Time.deltaTime;
+            transform.position += Vector3.right * _speed * Time.deltaTime;
         }
     }
 }

@@ -335,8 +335,8 @@ namespace JALLAREX.Quests
             foreach(var line in _availableQuestLines)
             {
                 PlayerPrefs.SetInt(line.QuestPlayerPerfs + "Old", PlayerPrefs.GetInt(line.QuestPlayerPerfs));
-                // An index of -1 means the line offers no quest.
-                if (PlayerPrefs.GetInt(line.QuestPlayerPerfs) != -1)
+                // An index of -1, or one past the line's last quest, means the line offers no quest.
+                if (PlayerPrefs.GetInt(line.QuestPlayerPerfs) != -1 && PlayerPrefs.GetInt(line.QuestPlayerPerfs) < line.Quests.Length)
                     AddSelfToList(line.Quests[PlayerPrefs.GetInt(line.QuestPlayerPerfs)]);
             }
         }
