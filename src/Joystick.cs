@@ -27,11 +27,15 @@ public abstract class Joystick : MonoBehaviour, IPointerDownHandler, IDragHandle
         OnDrag(eventData);
     }
 
+    /// <summary>
+    /// The offset is taken in the background's own units, so a canvas scale does not change the
+    /// input; a cut axis is zeroed before the input is limited.
+    /// </summary>
     public void OnDrag(PointerEventData eventData)
     {
         Vector2 radius = background.sizeDelta / 2;
-        Vector2 offset = eventData.position - (Vector2)background.position;
-        input = new Vector2(offset.x / radius.x, offset.y / radius.y);
+        Vector2 offset = background.InverseTransformPoint(eventData.position);
+        input = new Vector2(_axisOptions == AxisOptions.Vertical ? 0 : offset.x / radius.x, _axisOptions == AxisOptions.Horizontal ? 0 : offset.y / radius.y);
         HandleInput(input.magnitude, input.normalized, radius, null);
         _handle.anchoredPosition = input * radius;
     }

@@ -119,9 +119,9 @@ public class RealisticDroneController : MonoBehaviour
             return;
         }
 
-        // Compares raw Euler yaw values, so crossing the 0/360 wrap counts as a large change; for
-        // example 350 to 10 gives 340, which passes the 100 check.
-        if (Mathf.Abs(pastRotation.eulerAngles.y - transform.eulerAngles.y) > 100)
+        // Compares the shortest angle between the two yaws, so crossing north counts as the real
+        // turn; for example 350 to 10 gives 20.
+        if (Mathf.Abs(Mathf.DeltaAngle(pastRotation.eulerAngles.y, transform.eulerAngles.y)) > 100)
         {
             needToRotateToContinue = false;
             EnableLeftJoystickMovement(true);

@@ -44,11 +44,21 @@ public class DroneTests : Scene
         Assert.True(rb.linearVelocity.y > 1);
         Assert.InRange(drone.transform.eulerAngles.y, 0, 0.01f);
         controller.EnableLeftJoystickRotation(true);
+        turn.OnDrag(Pointer(450, 150));
         Host.Frames(60);
         Assert.Equal(0, turned);
         Host.Frames(60);
         Assert.Equal(1, turned);
         turn.OnPointerUp(Pointer(450, 150));
+
+        drone.transform.rotation = Quaternion.Euler(0, 0.08f, 0);
+        controller.EnableLeftJoystickRotation(true);
+        turn.OnPointerDown(Pointer(350, 100));
+        Host.Frames(60);
+        Assert.Equal(1, turned);
+        Host.Frames(30);
+        Assert.Equal(2, turned);
+        turn.OnPointerUp(Pointer(350, 100));
 
         controller.StartFlip();
         Host.Frames(10);

@@ -29,18 +29,22 @@ public class JoystickTests : Scene
         Assert.Equal((0.5f, 0f), (fixedStick.Horizontal, fixedStick.Vertical));
         fixedStick.OnDrag(Pointer(100, 300));
         Assert.Equal((0f, 1f), (fixedStick.Horizontal, fixedStick.Vertical));
-        Assert.Equal(new Vector2(0, 50), ((RectTransform)fixedStick.transform.parent.GetChild(0).GetChild(0)).anchoredPosition);
+        var handle = (RectTransform)fixedStick.transform.parent.GetChild(0).GetChild(0);
+        Assert.Equal(new Vector2(0, 50), handle.anchoredPosition);
         fixedStick.AxisOptions = AxisOptions.Horizontal;
         Assert.Equal(0f, fixedStick.Vertical);
+        fixedStick.OnDrag(Pointer(150, 150));
+        Assert.Equal((1f, new Vector2(50, 0)), (fixedStick.Horizontal, handle.anchoredPosition));
         fixedStick.OnPointerUp(Pointer(100, 300));
         Assert.Equal(0f, fixedStick.Horizontal);
 
+        floating.transform.parent.localScale = new Vector3(2, 2, 1); // a canvas scaled x2: the drawn radius is 100
         floating.OnPointerDown(Pointer(300, 200));
         Assert.True(floatingBackground.activeSelf);
         Assert.Equal(new Vector3(300, 200, 0), floatingBackground.transform.position);
-        floating.OnDrag(Pointer(300, 175));
+        floating.OnDrag(Pointer(300, 150));
         Assert.Equal(-0.5f, floating.Vertical);
-        floating.OnPointerUp(Pointer(300, 175));
+        floating.OnPointerUp(Pointer(300, 150));
         Assert.False(floatingBackground.activeSelf);
         Assert.Equal(0f, floating.Vertical);
 
