@@ -20,8 +20,8 @@ public class BalanceManager : MonoBehaviour
         _textCurrentValue.text = currentValue.ToString();
     }
     /// <summary>
-    /// Value drains by _plusValue per second; MathBalance adds to it, and the end event fires on
-    /// each frame it rounds to 5.
+    /// Value drains by _plusValue per second; MathBalance adds to it, and the end event fires once
+    /// when it rounds to 5, which stops the balance.
     /// </summary>
     private void Update()
     {
@@ -30,6 +30,7 @@ public class BalanceManager : MonoBehaviour
         if(Mathf.Round(currentValue) == normalValue)
         {
             _endBalance.Invoke();
+            enabled = false;
         }
     }
     public void MathBalance(float value)

@@ -40,8 +40,9 @@ public class BoxConnect : MonoBehaviour
             Rigidbody playerRb = collision.gameObject.GetComponent<Rigidbody>();
             if (playerRb != null)
             {
-                // Check if the box is not already connected to another object
-                if (fixedJoint.connectedBody == null)
+                // Check if the box is not already connected to another object; a placed box has
+                // lost its joint and stays where it was placed.
+                if (fixedJoint != null && fixedJoint.connectedBody == null)
                 {
                     // Check if the player is within the connection distance
                     if (IsWithinConnectionDistance(collision.transform.position))

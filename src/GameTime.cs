@@ -100,8 +100,8 @@ public class GameTime : MonoBehaviour
         {
             newDay = 1;
             GameObject sky = _skies[UnityEngine.Random.Range(0, _skies.Length)];
-            // When the same sky is rolled, it fades out and is faded back in after 0.5 s, so each
-            // morning still shows a transition.
+            // When the same sky is rolled, it fades out and is faded back in 0.5 s after the fade
+            // ends, so each morning still shows a transition.
             if (sky != _oldSky)
             {
                 StartCoroutine("DisapearSkies",_oldSky);
@@ -110,7 +110,7 @@ public class GameTime : MonoBehaviour
             else
             {
                 StartCoroutine("DisapearSkies", _oldSky);
-                Invoke("AppearSky",0.5f);
+                Invoke("AppearSky", _fadeDuration + 0.5f);
             }
             _dataPanel.UpdateData();
             JALLAREX.Quests.QuestManager.INSTANCE.ManageQuests();
@@ -211,23 +211,23 @@ public class GameTime : MonoBehaviour
                 // Ждёт следующий день 
                 if (currentTime >= NightStart)
                 {
-                    // Before midnight the span is _maxTime - 1320, which is 120 with the default
-                    // 1440; after midnight it is the 300 minutes up to morning.
-                    transitionDuration = _maxTime - NightStart;
+                    // One span runs from 22:00 through midnight to 05:00, which is 420 minutes with
+                    // the default 1440, so the lanterns do not restart at midnight.
+                    transitionDuration = _maxTime - NightStart + MorningStart;
                     timeIntoState = currentTime - NightStart;
                 }
                 else
                 {
-                    transitionDuration = MorningStart;
-                    timeIntoState = currentTime;
+                    transitionDuration = _maxTime - NightStart + MorningStart;
+                    timeIntoState = currentTime + _maxTime - NightStart;
                 }
 
                 transitionProgress = timeIntoState / transitionDuration;
 
                 // From 22:00 to midnight the sky keeps the night colour and only the lanterns
-                // blend toward morning.
+                // blend toward morning; the sky blends over the 300 minutes after midnight.
                 if (_time.x < 22)
-                    _currentSkyColor = Color.Lerp(_nightColor, _morningColor, transitionProgress);
+                    _currentSkyColor = Color.Lerp(_nightColor, _morningColor, currentTime / MorningStart);
                 _currentLanternsColor = Color.Lerp(_nightColorLanterns, _morningColorLanterns, transitionProgress);
 
                 break;
@@ -382,8 +382,8 @@ public class GameTime : MonoBehaviour
     }
 
     /// <summary>
-    /// Advances one minute per frame; GetTime overwrites currentTime from the controller every
-    /// frame.
+    /// Advances one minute per frame and moves the controller's clock with it, so GetTime reads
+    /// the new minute on the next frame.
     /// </summary>
     private IEnumerator PassTimeUntil(float newTime)
     {
@@ -406,6 +406,7 @@ public class GameTime : MonoBehaviour
                 _oldSky.GetComponent<Environment.Heaven.Sky>().ChangeSpeed(currentCloudSpeed);
             }
             currentTime += 1;
+            _timeController.SetTime(currentTime * 60);
             yield return null;
         }
         _oldSky.GetComponent<Environment.Heaven.Sky>().ChangeSpeed(_normalCloudSpeed);

@@ -10,14 +10,14 @@ public class NPCSpawner : MonoBehaviour
 
     private void Start()
     {
-        InvokeRepeating(nameof(SpawnNPC), 0f, spawnInterval);
+        Invoke(nameof(SpawnNPC), 0f);
     }
 
     private void SpawnNPC()
     {
-        // The repeat interval was fixed when InvokeRepeating started, so changing this field does
-        // not change spawn timing.
+        // Each spawn schedules the next one after a new random interval of 1 to 4 seconds.
         spawnInterval = Random.Range(1, 5);
+        Invoke(nameof(SpawnNPC), spawnInterval);
 
         // Counts all objects tagged NPC each spawn; the cap is 50 live NPCs.
         if (GameObject.FindGameObjectsWithTag("NPC").Length < MaxNPCs)

@@ -20,7 +20,7 @@ public class PumpManager : MonoBehaviour
 
     [SerializeField] private SpriteRenderer _spriteRenderer;
 
-    private float lastRotationCheck = 0f;
+    private float lastRotationCheck = 58f;
     private bool isPump = false;
 
     /// <summary>

@@ -83,6 +83,14 @@ public class TimeController : MonoBehaviour
         _textTime.text = timeString;
     }
 
+    /// <summary>
+    /// Moves the clock to the given second of the day, e.g. 32400 is 09:00.
+    /// </summary>
+    public void SetTime(float seconds)
+    {
+        _currentTime = seconds;
+    }
+
     // Метод для запуска перемотки
     public void SkipTime()
     {

@@ -178,8 +178,9 @@ public class RepairTests : Scene
         pump.OnPedalClick();
         Host.Frames(60);
         Assert.Equal(47f, arrow.transform.eulerAngles.z, 0);
-        Assert.Equal(sprites[1], body.sprite);
+        Assert.Null(body.sprite);
         Host.Frames(540);
+        Assert.Equal(sprites[0], body.sprite);
         Assert.Equal(0, ended);
         Host.Frames(60);
         Assert.Equal(1, ended);

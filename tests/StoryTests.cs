@@ -24,10 +24,9 @@ public class StoryTests : Scene
         }).ToArray();
         var npc = Make("Npc");
         npc.AddComponent<SpriteRenderer>();
-        With(npc.AddComponent<NPCBehavior>(), ("lifetime", 5f));
+        With(npc.AddComponent<NPCBehavior>(), ("lifetime", 300f));
         Host.MarkPrefab(npc);
-        Add<NPCSpawner>("Spawner", ("npcPrefabs", new[] { npc }), ("spawnPoints", new[] { Make("Left", x: -10).transform, Make("Right", x: 10).transform }),
-            ("spawnInterval", 0.01f));
+        Add<NPCSpawner>("Spawner", ("npcPrefabs", new[] { npc }), ("spawnPoints", new[] { Make("Left", x: -10).transform, Make("Right", x: 10).transform }));
         var trains = Enumerable.Range(0, 3).Select(i => Make("Train" + i)).ToArray();
         foreach (var train in trains) train.SetActive(false);
         Add<TrainController>("Trains", ("_trainLists", trains.ToList()));
@@ -35,7 +34,7 @@ public class StoryTests : Scene
 
         Assert.Single(trains, t => t.activeSelf);
         var npcs = GameObject.FindGameObjectsWithTag("NPC");
-        Assert.Equal(50, npcs.Length);
+        Assert.InRange(npcs.Length, 1, 5);
         Assert.All(npcs, n => Assert.Equal(n.transform.position.x < 0, n.GetComponent<SpriteRenderer>().flipX == false));
         Assert.Contains(npcs, n => Mathf.Abs(n.transform.position.x) < 9);
         foreach (var citizen in citizens)
@@ -52,7 +51,12 @@ public class StoryTests : Scene
         Host.Frame();
         Assert.DoesNotContain(citizens, c => c != null && c.transform.position.x > 5 && c.transform.position.x < 7.1f);
         Host.Frames(400);
-        Assert.All(citizens.Concat(npcs), c => Assert.True(c == null));
+        Assert.All(citizens, c => Assert.True(c == null));
+        Host.Frames(2000, 0.1f);
+        npcs = GameObject.FindGameObjectsWithTag("NPC");
+        Assert.Equal(50, npcs.Length);
+        Host.Frames(3000, 0.1f);
+        Assert.All(npcs, c => Assert.True(c == null));
 
     }
 

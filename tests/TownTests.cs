@@ -150,13 +150,20 @@ public class TownTests : Scene
 
         clock.SkipTime();
         int frames = 0;
-        while (PlayerPrefs.GetInt("Day") != 2 && frames++ < 1000) Host.Frame();
+        float jump = 0;
+        while (PlayerPrefs.GetInt("Day") != 2 && frames++ < 1000)
+        {
+            float red = lantern.color.r;
+            Host.Frame();
+            jump = Mathf.Max(jump, Mathf.Abs(lantern.color.r - red));
+        }
+        Assert.True(jump < 0.05f, "the lanterns jumped by " + jump);
         Assert.Equal(("08:00", "День 2"), (clockText.text, dayText.text));
         Assert.True(npc.activeSelf);
         Assert.InRange(light.color.r, 0.74f, 0.76f);
         Assert.InRange(lantern.color.r, 0.24f, 0.26f);
 
-        Host.Frames(200);
+        Host.Frames(300);
         var sky = skies.Single(s => s.activeSelf);
         Assert.Equal(1f, sky.GetComponentInChildren<SpriteRenderer>().color.a);
         x = sky.transform.position.x;
@@ -168,9 +175,35 @@ public class TownTests : Scene
         x = sky.transform.position.x;
         Host.Frame();
         Assert.True(sky.transform.position.x - x > 0.5f * Frame);
+        Host.Frames(120);
+        Assert.Equal("09:00", clockText.text);
 
         Object.Destroy(clock.gameObject);
-        Assert.InRange(PlayerPrefs.GetFloat("Time"), 8 * 3600f + 5, 8 * 3600f + 6);
+        Assert.InRange(PlayerPrefs.GetFloat("Time"), 9 * 3600f, 9 * 3600f + 3);
+    }
+
+    [Fact]
+    public void Job5_TheSameSkyRolledAgainFadesOutBeforeItFadesIn()
+    {
+        Quests(null, null, out _, out _, out _);
+        var sun = Clock(out var clock, out _, out _, out var skies, out _, out _);
+        Host.Set(sun, "_skies", new[] { skies[0] });
+        var cloud = skies[0].GetComponentInChildren<SpriteRenderer>();
+        PlayerPrefs.SetFloat("Time", 7 * 3600 + 59 * 60f);
+        PlayerPrefs.SetInt("IfDayPassed", 0);
+        Host.Frames(2);
+        clock.SkipTime();
+        bool hidden = false;
+        float shownAgain = -1;
+        for (int i = 0; i < 360; i++)
+        {
+            Host.Frame();
+            if (!skies[0].activeSelf) hidden = true;
+            else if (hidden && shownAgain < 0) shownAgain = cloud.color.a;
+        }
+        Assert.InRange(shownAgain, 0f, 0.1f);
+        Assert.True(skies[0].activeSelf);
+        Assert.Equal(1f, cloud.color.a);
     }
 
     [Fact]
