@@ -43,6 +43,9 @@ namespace UnityEngine
             else Engine.Defer(() => Engine.DestroyNow(obj));
         }
 
+        /// <summary>The first script of the type on an active object.</summary>
+        public static T FindObjectOfType<T>() where T : Object => Engine.Running().OfType<T>().FirstOrDefault();
+
         internal Object ShallowCopy() => (Object)MemberwiseClone();
     }
 
@@ -214,6 +217,8 @@ namespace UnityEngine
 
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
             Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time, repeat = repeatRate });
+
+        public bool IsInvoking(string methodName) => Engine.invokes.Any(i => i.owner == (object)this && i.method == methodName);
 
         public static void print(object message) => Debug.Log(message);
     }

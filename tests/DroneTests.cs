@@ -127,6 +127,7 @@ public class DroneTests : Scene
             Assert.Equal(remote.CompareTag("Defect") ? Color.red : Color.white, remote.GetComponent<Image>().color);
             manager.CheckAnswer();
             Assert.True(manager.transform.parent == null && drone.transform.parent.GetComponent<Animator>().GetBool("OUT"));
+            manager.CheckAnswer();
             Host.Frames(61);
         }
 
@@ -187,6 +188,7 @@ public class DroneTests : Scene
             ("_boxRed", Make("Red").transform), ("_boxGreen", Make("Green", y: 1).transform), ("_boxBlue", Make("Blue").transform), ("OnWin", Counter(() => won++)));
         PuzzlePiece a = Piece(manager, "If", 1, 0, 0, (0.5f, 0, 2)), b = Piece(manager, "Loop", 2, 3, 0, (-0.5f, 0, 1));
         manager.puzzlePieces = new List<PuzzlePiece> { a, b };
+        b.transform.rotation = Quaternion.Euler(0, 0, 180);
         Host.Frame();
         var drag = a.GetComponent<Draggable>();
         void Drag(float from, float to)
@@ -199,7 +201,7 @@ public class DroneTests : Scene
         Drag(0, 1);
         Assert.Equal(1f, a.transform.position.x);
         Assert.False(manager.IsPuzleComplete);
-        Drag(1, 2.2f);
+        Drag(1, 3.1f);
         Assert.Equal(2f, a.transform.position.x, 4);
         Assert.True(manager.IsPuzleComplete && a.connectionPoints[0].isOccupied && b.connectionPoints[0].isOccupied);
         Drag(2, 0);

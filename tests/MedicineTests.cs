@@ -134,6 +134,15 @@ public class MedicineTests : Scene
         var copy = body.transform.Cast<Transform>().Single();
         Assert.Equal(("Placed(Clone)", new Vector3(2, 2, 2), new Vector3(0.2f, 0.5f, 5), true), (copy.name, copy.localScale, copy.position, copy.gameObject.activeSelf));
         Assert.False(aim.activeSelf || confirm.activeSelf);
+        var leg = Make("Leg", x: 3, z: 5);
+        leg.layer = 8;
+        leg.AddComponent<Collider>().radius = 1;
+        With(leg.AddComponent<BandageHelp>(), ("BandageSize", 3f));
+        Drag(0.1f, 3);
+        Assert.Equal(new Vector3(3, 3, 3), aim.transform.localScale);
+        Drag(3, 0.2f);
+        Assert.Equal(new Vector3(2, 2, 2), aim.transform.localScale);
+        bandage.RejectPlacement();
 
         inventory.SelectItem(iodine);
         Host.MouseDown(new Vector2(1, 2));
@@ -179,7 +188,7 @@ public class MedicineTests : Scene
         var first = Task("Take the bandage");
         first.RequiredItem = bandage;
         first.ErrorMessage = "Not that one";
-        var disinfect = Task("Disinfect");
+        var disinfect = Task("Disinfect", auto: true);
         disinfect.RequiredItem = iodine;
         var tasks = Add<TaskManager>("Tasks", ("_notificationsManager", notices),
             ("_tasks", new List<TaskData> { first, Task("Wait", empty: true), Task("Press", auto: true), Task("Hold", auto: true), disinfect, Task("Fine", auto: true) }),

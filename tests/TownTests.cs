@@ -222,6 +222,7 @@ public class TownTests : Scene
         var line = ScriptableObject.CreateInstance<QuestLine>();
         line.QuestPlayerPerfs = "MiniGameCar";
         line.Quests = new[] { first, second };
+        second.QuestPosition = new Vector3(7, 0, 2);
         UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
         {
             Quests(line, null, out var b, out var c, out var d);
@@ -250,7 +251,14 @@ public class TownTests : Scene
         QuestManager.INSTANCE.SetNavigatorDestinationIfTaskIsOne();
         Host.Frames(61);
         var lineRenderer = QuestNavigator.NAVIGATOR.GetComponent<LineRenderer>();
-        Assert.Equal((new Vector3(1, -4.1f, 0), new Vector3(7, -4.1f, 0)), (lineRenderer.GetPosition(0), lineRenderer.GetPosition(1)));
+        Assert.Equal((new Vector3(1, -4.1f, 0), new Vector3(7, -4.1f, 2)), (lineRenderer.GetPosition(0), lineRenderer.GetPosition(1)));
+
+        PlayerPrefs.SetInt("MiniGameCar", 2);
+        QuestManager.INSTANCE.ManageQuests();
+        Assert.Equal(new[] { first, second }, QuestManager.INSTANCE.ListOfCompletedQuests);
+        Assert.Equal((0, 2), (current.childCount, done.childCount));
+        Assert.False(boards[0].transform.parent.gameObject.activeSelf);
+        Assert.Equal(Vector3.zero, lineRenderer.GetPosition(1));
     }
 
     [Fact]
@@ -262,16 +270,22 @@ public class TownTests : Scene
             (line.QuestPlayerPerfs, line.Quests) = (key, new[] { quest });
             return line;
         }
-        QuestLine car = Line("MiniGameCar", NewQuest("Fix the car", 3)), drone = Line("Dron", NewQuest("Fly the drone", 7));
+        QuestLine car = Line("MiniGameCar", NewQuest("Fix the car", 3)), drone = Line("Dron", NewQuest("Fly the drone", 7)),
+            wires = Line("Electr", NewQuest("Mend the wires", 9));
         PlayerPrefs.SetInt("MiniGameCar", 1);
         PlayerPrefs.SetInt("DronIfUnlocked", 1);
         var manager = Quests(car, null, out var tables, out _, out _);
-        Host.Set(manager, "_questLines", new List<QuestLine> { car, drone });
+        Host.Set(manager, "_questLines", new List<QuestLine> { car, drone, wires });
         Host.Frame();
 
         manager.ManageQuests();
         Assert.Equal("Fly the drone", tables[0].text);
         Assert.False(tables[1].transform.parent.gameObject.activeSelf);
+
+        PlayerPrefs.SetInt("Electr", 1);
+        PlayerPrefs.SetInt("ElectrIfUnlocked", 1);
+        manager.ManageQuests();
+        Assert.Equal(new[] { car.Quests[0], wires.Quests[0] }, manager.ListOfCompletedQuests);
     }
 
     private TextMeshProUGUI[] boards;

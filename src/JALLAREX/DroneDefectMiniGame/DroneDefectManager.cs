@@ -38,6 +38,8 @@ namespace JALLAREX.DroneDefectMiniGame
 
         public void CheckAnswer()
         {
+            // A press while the next round is pending is ignored, so each round is recorded once.
+            if (IsInvoking("NewRound")) return;
             // `==` binds left to right, so each half asks whether the item's "Defect" tag matches
             // the player's marking; both must match for a win.
             if(_selectedController.tag == "Defect" == isControllerSelected && _selectedDron.tag == "Defect" == isDroneSelected)

@@ -28,7 +28,7 @@ namespace JALLAREX.Elevator
             if (sliderValue < _correctValue + _mistakeValue && sliderValue > _correctValue - _mistakeValue)
             {
                 slider.interactable = false;
-                _background.color = _normalColor;
+                _background.color = _correctColor;
                 IfSet = true;
                 _onComplete.Invoke();
             }

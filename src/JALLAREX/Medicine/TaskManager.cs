@@ -145,7 +145,8 @@ namespace JALLAREX.Medicine
                 }
             }
             else if(task.RequiredItem == Inventory.INVENTORY.SelectedItem){
-                currentTaskIndex++;
+                // A task with AutoStartNext has already moved the index when it started.
+                if (!task.AutoStartNext) currentTaskIndex++;
                 GoToNextTask();
             }
         }
@@ -167,12 +168,12 @@ namespace JALLAREX.Medicine
             return currentTaskIndex >= _tasks.Count;
         }
         /// <summary>
-        /// Only allows a move to exactly currentTaskIndex + 1. For example, from 2 only 3 is
-        /// accepted.
+        /// Only allows a move to exactly currentTaskIndex + 1, and only to a task that exists. For
+        /// example, from 2 only 3 is accepted.
         /// </summary>
         public void SetTask(int index)
         {
-            if (index <= currentTaskIndex || index > currentTaskIndex + 1)
+            if (index <= currentTaskIndex || index > currentTaskIndex + 1 || index >= _tasks.Count)
             {
                 Debug.LogWarning($"Невозможно перейти к заданию с индексом {index}");
                 return;

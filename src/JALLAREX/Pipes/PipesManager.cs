@@ -77,6 +77,7 @@ namespace JALLAREX.Pipes
         private Dictionary<Vector2, GameObject> _pipeObjects = new Dictionary<Vector2, GameObject>();
         private List<Vector2> _lastHotWaterPath = new List<Vector2>();
         private List<Vector2> _lastColdWaterPath = new List<Vector2>();
+        private bool _isWon;
 
         private void Start()
         {
@@ -263,8 +264,9 @@ namespace JALLAREX.Pipes
 
             UpdateDebugText(message);
 
-            if (hotWaterReached && coldWaterReached)
+            if (hotWaterReached && coldWaterReached && !_isWon)
             {
+                _isWon = true;
                 Debug.Log("Победа! Оба потока дошли до финальной трубы!");
                 OnWin.Invoke();
                 VisualizeVictory();
@@ -292,6 +294,8 @@ namespace JALLAREX.Pipes
             visited.Add(start);
             // The start maps to itself so ReconstructPath's loop stops there.
             cameFrom[start] = start;
+            // Each search starts a fresh list of the cells the water reaches.
+            (isHotWater ? _lastHotWaterPath : _lastColdWaterPath).Clear();
 
             while (queue.Count > 0)
             {

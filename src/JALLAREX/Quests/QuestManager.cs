@@ -220,8 +220,8 @@ namespace JALLAREX.Quests
         }
 
         /// <summary>
-        /// For each line, every quest before the stored index counts as finished. If the completed
-        /// list already holds one, the whole method returns and later lines are not visited.
+        /// For each line, every quest before the stored index counts as finished. One that the
+        /// completed list already holds is skipped.
         /// </summary>
         private void AddDoneQuestsToList()
         {
@@ -230,7 +230,7 @@ namespace JALLAREX.Quests
                 for (int i = 0; i < PlayerPrefs.GetInt(line.QuestPlayerPerfs); i++)
                 {
                     if (ListOfCompletedQuests != null && ListOfCompletedQuests.Contains(line.Quests[i]))
-                        return;
+                        continue;
 
                     AddToDoneQuests(line.Quests[i]);
                 }
@@ -292,15 +292,16 @@ namespace JALLAREX.Quests
 
         public void UpdateQuestSate()
         {
-            foreach (Quest item in ListOfQuests)
+            // A copy is walked, because QuestCompleted removes the quest from ListOfQuests.
+            foreach (Quest item in ListOfQuests.ToList())
             {
                 foreach(QuestLine line in _availableQuestLines)
                 {
                     if (System.Array.IndexOf(line.Quests, item) != -1)
                     {
-                        // This loop runs while i equals the stored index, so its body runs only
-                        // when that index is 0, and then only with i = 0.
-                        for (int i = 0; i == PlayerPrefs.GetInt(line.QuestPlayerPerfs); i++)
+                        // Quests before the stored index are finished; at the index the line is
+                        // offered again.
+                        for (int i = 0; i <= PlayerPrefs.GetInt(line.QuestPlayerPerfs); i++)
                         {
                             if (i == PlayerPrefs.GetInt(line.QuestPlayerPerfs))
                             {
@@ -315,7 +316,7 @@ namespace JALLAREX.Quests
                                 else
                                 {
                                     if (ListOfCompletedQuests != null && ListOfCompletedQuests.Contains(line.Quests[i]))
-                                        return;
+                                        continue;
 
                                     AddToDoneQuests(line.Quests[i]);
                                 }
@@ -356,15 +357,17 @@ namespace JALLAREX.Quests
 
         /// <summary>
         /// Daily rollover. The snapshot in NextDayAddNewQuests must come before the unlock and
-        /// done-list passes, and the boards are refilled last so they reflect the final lists.
+        /// done-list passes, open quests that were finished are moved to the done list before the
+        /// remaining finished quests are listed, and the boards are refilled last so they reflect
+        /// the final lists.
         /// </summary>
         public void ManageQuests()
         {
             CheckNpcVisible();
             NextDayAddNewQuests();
             CheckUnlockedQuestlines();
-            AddDoneQuestsToList();
             UpdateQuestSate();
+            AddDoneQuestsToList();
             UpdateQuestTables();
         }
 

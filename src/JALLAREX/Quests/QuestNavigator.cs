@@ -55,12 +55,12 @@ namespace JALLAREX.Quests
         }
 
         /// <summary>
-        /// Only x is taken from the target. z keeps its earlier value, which is 0 after
-        /// EndDestination.
+        /// x and z are taken from the target; the height stays at _groundPos.
         /// </summary>
         public void SetDestination(Vector3 destination)
         {
             destinPosition.x = destination.x;
+            destinPosition.z = destination.z;
             ifWorking = true;
         }
 

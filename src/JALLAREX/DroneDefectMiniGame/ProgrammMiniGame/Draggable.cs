@@ -18,7 +18,7 @@ namespace JALLAREX.DroneDefectMiniGame.ProgrammMiniGame
         void Start()
         {
             // Проверка PuzzleManager
-            if (puzzleManager == null && puzzleManager == null)
+            if (puzzleManager == null && (puzzleManager = FindObjectOfType<PuzzleManager>()) == null)
             {
                 Debug.LogError("Draggable: PuzzleManager не назначен и не найден в сцене!");
                 this.enabled = false;

@@ -39,18 +39,17 @@ namespace JALLAREX.DroneDefectMiniGame.ProgrammMiniGame
                 return false; // Несовместимое соединение
             }
 
+            // 2. Вычисляем вращение.
+            Quaternion rotationOffset = connectionPoints[myConnectionIndex].connectionTransform.rotation * Quaternion.Inverse(otherPiece.connectionPoints[otherConnectionIndex].connectionTransform.rotation);
+            // The other piece is turned first, so the offset below is measured from where its
+            // point ends up.
+            otherPiece.transform.rotation = rotationOffset * otherPiece.transform.rotation;
+
             // 1. Вычычисляем смещение.
             Vector3 positionOffset = connectionPoints[myConnectionIndex].connectionTransform.position - otherPiece.connectionPoints[otherConnectionIndex].connectionTransform.position;
 
-            // 2. Вычисляем вращение.
-            Quaternion rotationOffset = Quaternion.Inverse(otherPiece.connectionPoints[otherConnectionIndex].connectionTransform.rotation) * connectionPoints[myConnectionIndex].connectionTransform.rotation;
-
             // 3. Перемещаем этот фрагмент и вращаем второй фрагмент.
             transform.position -= positionOffset;
-            // Moves this piece so the two points meet but rotates the other piece; the rotation
-            // happens after the move, so the points can drift apart if the rotation is not the
-            // identity.
-            otherPiece.transform.rotation = rotationOffset * otherPiece.transform.rotation;
 
             otherPiece.GetComponent<Draggable>()?.DisableDrag();
             GetComponent<Draggable>()?.DisableDrag();

@@ -57,8 +57,8 @@ public class Bandage : Item
             if (help != null)
             {
                 _aimBandage.transform.position += help.AdditionalPosition;
-                // usedHelp keeps the size from being applied again on every drag frame over the
-                // same part.
+                // usedHelp holds the last part only; it keeps the size from being applied again on
+                // every drag frame over that part.
                 if (usedHelp.Contains(help))
                 {
                    return; 
@@ -70,6 +70,7 @@ public class Bandage : Item
                 // Scale is multiplied onto startScale, not onto the current scale. For example, a
                 // BandageSize of 2 gives twice the base scale.
                 _aimBandage.transform.localScale *= help.BandageSize;
+                usedHelp.Clear();
                 usedHelp.Add(help);
             }
             else
