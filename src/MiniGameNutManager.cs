@@ -49,8 +49,8 @@ public class MiniGameNutManager : MonoBehaviour
             }
             inUse = true;
             stage = -1;
-            _tire.transform.transform.localScale = new Vector3(0.7f, 0.7f, 0.7f);
-            _tireNew.transform.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
+            _tire.transform.localScale = new Vector3(0.7f, 0.7f, 0.7f);
+            _tireNew.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
             OnEndMiniGameWrench.Invoke();
         }
     }

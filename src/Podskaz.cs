@@ -17,7 +17,7 @@ public class Podskaz : MonoBehaviour
         _initialPosition = _player.position;
         _animator = GetComponent<Animator>();
         // A stored value of 2 means the hint was already shown in an earlier session.
-        _hasShown = PlayerPrefs.GetInt("Podsk") == 2 ? true : false;
+        _hasShown = PlayerPrefs.GetInt("Podsk") == 2;
 
         if (_hasShown)
         {

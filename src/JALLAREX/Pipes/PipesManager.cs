@@ -537,9 +537,6 @@ namespace JALLAREX.Pipes
         {
             Vector2 direction = pipe2 - pipe1;
 
-            var type1 = _grid[(int)pipe1.x, (int)pipe1.y];
-            var type2 = _grid[(int)pipe2.x, (int)pipe2.y];
-
             // Проверяем, что обе трубы имеют выходы в направлении друг друга
             var pipe1Connections = GetPipeConnections((int)pipe1.x, (int)pipe1.y);
             var pipe2Connections = GetPipeConnections((int)pipe2.x, (int)pipe2.y);

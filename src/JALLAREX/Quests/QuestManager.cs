@@ -284,7 +284,7 @@ namespace JALLAREX.Quests
         /// </summary>
         public void SetNavigatorDestinationIfTaskIsOne()
         {
-            if (_currentQuests.Count() == 1)
+            if (_currentQuests.Count == 1)
             {
                 _currentQuests[0].GetComponent<QuestTextPut>().SendQuestCords();
             }
