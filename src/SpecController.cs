@@ -32,9 +32,9 @@ public class SpecController : MonoBehaviour
         // Erases every saved key, including the "Time" clock and all quest flags.
         PlayerPrefs.DeleteAll();
     }
-    static int UnlockedCar(int flag)
+    static int UnlockedCar(int spec)
     {
-        if (flag > -1) { return 1; } else { return 0; }
+        if (spec > -1) { return 1; } else { return 0; }
     }
     public void ReloadScene()
     {

@@ -39,19 +39,19 @@ public class StartMiniGameDron : MonoBehaviour, ICheckNPC
     }
     public void Check()
     {
-        bool flag = false;
+        bool appear = false;
         if (PlayerPrefs.GetInt("Dron") == _appearNum) 
         {
-            flag = true;
+            appear = true;
         }
         if (PlayerPrefs.GetInt("MiniGameCar") == 0)
         {
-            flag = false;
+            appear = false;
         }
         // Sets the unlock flag only when the NPC becomes visible, so the next Start keeps it
         // shown.
-        if(flag)
+        if(appear)
         PlayerPrefs.SetInt("Dron" + _appearNum.ToString(), 1);
-        gameObject.SetActive(flag);
+        gameObject.SetActive(appear);
     }
 }

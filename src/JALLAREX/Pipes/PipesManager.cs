@@ -554,12 +554,12 @@ namespace JALLAREX.Pipes
         private Vector2 ProcessPosition(Vector2 inputPosition)
         {
             Vector3 worldPos = Camera.main.ScreenToWorldPoint(inputPosition);
-            Vector2 GP = new Vector2(worldPos.x, worldPos.y);
-            GP -= _startPos;
-            GP.x = Mathf.Round(GP.x);
-            GP.y = Mathf.Round(GP.y);
-            if (GP.x < _mapSize.x && GP.y < _mapSize.y && GP.x >= 0 && GP.y >= 0)
-                return GP;
+            Vector2 gridPos = new Vector2(worldPos.x, worldPos.y);
+            gridPos -= _startPos;
+            gridPos.x = Mathf.Round(gridPos.x);
+            gridPos.y = Mathf.Round(gridPos.y);
+            if (gridPos.x < _mapSize.x && gridPos.y < _mapSize.y && gridPos.x >= 0 && gridPos.y >= 0)
+                return gridPos;
 
             return new Vector2(-1, -1);
         }

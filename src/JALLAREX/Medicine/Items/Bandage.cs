@@ -121,10 +121,10 @@ public class Bandage : Item
     {
         // The copy takes the preview's parent and local scale before the preview is reset and
         // hidden.
-        var pl = Instantiate(_placeBandage, _aimBandage.transform.position, _aimBandage.transform.rotation);
-        pl.transform.parent = _aimBandage.transform.parent;
-        pl.transform.localScale = _aimBandage.transform.localScale;
-        pl.transform.gameObject.SetActive(true);
+        var placedBandage = Instantiate(_placeBandage, _aimBandage.transform.position, _aimBandage.transform.rotation);
+        placedBandage.transform.parent = _aimBandage.transform.parent;
+        placedBandage.transform.localScale = _aimBandage.transform.localScale;
+        placedBandage.SetActive(true);
         HideAimBandage();
     }
     public void ConfirmPlacement(){
