@@ -22,7 +22,7 @@ public class LabManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The numeric values must match the integers passed by the Check buttons and CheckAnswer.
+    /// The numeric values must match the integers that buttons pass to CheckAnswer.
     /// </summary>
     public enum SubstanceType
     {
@@ -122,10 +122,10 @@ public class LabManager : MonoBehaviour
     }
 
     // Методы для кнопок (добавить в инспекторе при необходимости)
-    public void CheckOxide() => CheckAnswer(0);
-    public void CheckBase() => CheckAnswer(1);
-    public void CheckAcid() => CheckAnswer(2);
-    public void CheckSalt() => CheckAnswer(3);
+    public void CheckOxide() => CheckAnswer((int)SubstanceType.Oxide);
+    public void CheckBase() => CheckAnswer((int)SubstanceType.Base);
+    public void CheckAcid() => CheckAnswer((int)SubstanceType.Acid);
+    public void CheckSalt() => CheckAnswer((int)SubstanceType.Salt);
 
     // Дополнительные методы управления
     public void AddSubstance(string formula, Sprite sprite, SubstanceType type)

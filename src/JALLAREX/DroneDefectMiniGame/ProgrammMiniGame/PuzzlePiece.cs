@@ -39,16 +39,16 @@ namespace JALLAREX.DroneDefectMiniGame.ProgrammMiniGame
                 return false; // Несовместимое соединение
             }
 
-            // 2. Вычисляем вращение.
+            // 1. Вычисляем вращение.
             Quaternion rotationOffset = connectionPoints[myConnectionIndex].connectionTransform.rotation * Quaternion.Inverse(otherPiece.connectionPoints[otherConnectionIndex].connectionTransform.rotation);
             // The other piece is turned first, so the offset below is measured from where its
             // point ends up.
             otherPiece.transform.rotation = rotationOffset * otherPiece.transform.rotation;
 
-            // 1. Вычычисляем смещение.
+            // 2. Вычисляем смещение.
             Vector3 positionOffset = connectionPoints[myConnectionIndex].connectionTransform.position - otherPiece.connectionPoints[otherConnectionIndex].connectionTransform.position;
 
-            // 3. Перемещаем этот фрагмент и вращаем второй фрагмент.
+            // 3. Перемещаем этот фрагмент.
             transform.position -= positionOffset;
 
             otherPiece.GetComponent<Draggable>()?.DisableDrag();
