@@ -65,10 +65,9 @@ static class Program
 
             var line = new DialogueData.DialogueEntry[]
             {
-                new DialogueData.DialogueEntry { text = "Hello! The tow truck broke down again." },
-                new DialogueData.DialogueEntry { text = "I'll have a look at it.", IfLeftSideIsTalking = true }
+                new DialogueData.DialogueEntry { text = "Hello! The tow truck broke down again.", IfLeftSideIsTalking = false },
+                new DialogueData.DialogueEntry { text = "I'll have a look at it." }
             };
-            line[0].IfLeftSideIsTalking = false;
             var data = ScriptableObject.CreateInstance<DialogueData>();
             data.RightTalkerName = "Mechanic";
             Host.Set(data, "entries", line);
