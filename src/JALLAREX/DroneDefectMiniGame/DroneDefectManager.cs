@@ -55,8 +55,8 @@ namespace JALLAREX.DroneDefectMiniGame
                 print("Wrong");
             }
 
-            _dronSpawn.transform.GetComponent<Animator>().SetTrigger("OUT");
-            _controllerSpawn.transform.GetComponent<Animator>().SetTrigger("OUT");
+            _dronSpawn.GetComponent<Animator>().SetTrigger("OUT");
+            _controllerSpawn.GetComponent<Animator>().SetTrigger("OUT");
 
             roundsPassed += 1;
             // The one-second delay lets the "OUT" animation play before the items are swapped; the
@@ -133,13 +133,13 @@ namespace JALLAREX.DroneDefectMiniGame
            _selectedDron = _drones[Random.Range(0, _drones.Count)];
             _selectedDron.SetActive(true);
             _selectedDron.transform.SetParent(_dronSpawn);
-            _selectedDron.transform.GetComponent<RectTransform>().position = _dronSpawn.position;
-            _dronSpawn.transform.GetComponent<Animator>().SetTrigger("GET");
+            _selectedDron.GetComponent<RectTransform>().position = _dronSpawn.position;
+            _dronSpawn.GetComponent<Animator>().SetTrigger("GET");
             _selectedController = _controllers[Random.Range(0, _controllers.Count)];
             _selectedController.SetActive(true);
             _selectedController.transform.SetParent (_controllerSpawn);
             _selectedController.GetComponent<RectTransform>().position = _controllerSpawn.position;
-            _controllerSpawn.transform.GetComponent<Animator>().SetTrigger("GET");
+            _controllerSpawn.GetComponent<Animator>().SetTrigger("GET");
 
 
 

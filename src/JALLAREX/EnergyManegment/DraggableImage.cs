@@ -114,7 +114,7 @@ namespace JALLAREX.EnergyManegment
             _lineRenderer.SetPosition(0, transform.position);
             foreach (var item in touchedLanterns)
             {
-                item.gameObject.GetComponent<Lanterns>().TurnOff();
+                item.GetComponent<Lanterns>().TurnOff();
             }
             touchedLanterns.Clear();
 

@@ -37,7 +37,7 @@ namespace JALLAREX.Medicine
         {
             cam = GetComponent<Camera>();
 
-            transform.position = _currentPoint.transform.position;
+            transform.position = _currentPoint.position;
 
             if (CAM_MANAGER == null)
             {
@@ -101,7 +101,7 @@ namespace JALLAREX.Medicine
             Vector3 startPos = transform.position;
             Quaternion startRot = transform.rotation;
 
-            Quaternion targetRot = nextPoint.transform.rotation;
+            Quaternion targetRot = nextPoint.rotation;
 
             float elapsed = 0f;
 

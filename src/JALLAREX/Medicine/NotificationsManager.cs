@@ -19,7 +19,7 @@ public class NotificationsManager : MonoBehaviour
     public void CompleteStaticQuest(int questNum, float destroyTime = 1f)
     {
         _notifications[questNum].GetComponent<Animator>().SetTrigger("End");
-        Destroy(_notifications[questNum].gameObject, destroyTime);
+        Destroy(_notifications[questNum], destroyTime);
         _notifications.Remove(_notifications[questNum]);
     }
     /// <summary>
@@ -49,7 +49,7 @@ public class NotificationsManager : MonoBehaviour
         var newNot = Instantiate(notification, _notificationSpawner);
         _notifications.Add(newNot);
 
-        var text = newNot.transform.GetComponentInChildren<TextMeshProUGUI>();
+        var text = newNot.GetComponentInChildren<TextMeshProUGUI>();
         text.text = value;
 
     }
@@ -77,7 +77,7 @@ public class NotificationsManager : MonoBehaviour
         }
         var newNot = Instantiate(notification, _notificationSpawner);
 
-        var text = newNot.transform.GetComponentInChildren<TextMeshProUGUI>();
+        var text = newNot.GetComponentInChildren<TextMeshProUGUI>();
         text.text = value;
 
         StartCoroutine(DestroyNotificationIn(newNot, deleteTime));

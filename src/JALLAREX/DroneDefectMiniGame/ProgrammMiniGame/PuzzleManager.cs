@@ -65,14 +65,14 @@ namespace JALLAREX.DroneDefectMiniGame.ProgrammMiniGame
         {
             // Needs the exact strings "22" and "8" with no spaces, red box left of yellow and
             // green above blue, in world coordinates.
-            if(IsPuzleComplete && _input1.text == "22" && _input2.text == "8" && _boxRed.position.x < _boxYellow.transform.position.x && _boxGreen.position.y > _boxBlue.position.y)
+            if(IsPuzleComplete && _input1.text == "22" && _input2.text == "8" && _boxRed.position.x < _boxYellow.position.x && _boxGreen.position.y > _boxBlue.position.y)
             {
                 print("GameWon!");
                 OnWin.Invoke();
             }
             else
             {
-                print(_boxRed.position.x < _boxYellow.transform.position.x);
+                print(_boxRed.position.x < _boxYellow.position.x);
             }
             
         }
