@@ -62,12 +62,9 @@ namespace JALLAREX.Medicine
         {
             CurrentInspectItem = item;
 
-            string name = item.NameItem;
-            string description = item.DescItem;
-
             _itemDescUI.SetActive(true);
-            _textName.text = name;
-            _textDecription.text = description;
+            _textName.text = item.NameItem;
+            _textDecription.text = item.DescItem;
         }
 
         public void HideItemDesc()
